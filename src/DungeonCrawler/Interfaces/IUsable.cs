@@ -1,0 +1,8 @@
+namespace ObvoTra
+{
+    public interface IUsable
+    {
+        void Use(Player player);
+        string GetUsageText();
+    }
+}
