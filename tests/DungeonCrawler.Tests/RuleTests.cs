@@ -31,6 +31,26 @@ public class RuleTests
     }
 
     [Fact]
+    public void EveryRoomTheBossRoomTooIsReachedFromTheEntrance()
+    {
+        // the boss room was joined to itself in about one dungeon of forty
+        for (int i = 0; i < 300; i++)
+        {
+            var generator = new DungeonGenerator(new SpawnManager());
+            var reached = new HashSet<Room> { generator.GenerateDungeon(30, 50) };
+            var queue = new Queue<Room>(reached);
+            while (queue.Count > 0)
+            {
+                Room room = queue.Dequeue();
+                foreach (Room next in new[] { room.NorthRoom, room.SouthRoom, room.EastRoom, room.WestRoom })
+                    if (next != null && reached.Add(next))
+                        queue.Enqueue(next);
+            }
+            Assert.Equal(generator.GetTotalRooms(), reached.Count);
+        }
+    }
+
+    [Fact]
     public void EquipmentSpawnsOnceEachAndTheBossOnlyAfterEquipmentAndOnce()
     {
         var spawner = new SpawnManager();

@@ -131,7 +131,7 @@ namespace ObvoTra
         private void ConnectBossRoom(Room bossRoom)
         {
             // Find a room in the main dungeon to connect to boss room
-            List<Room> regularRooms = allRooms.Where(r => r.RoomId != 0 && !AllDirectionsFilled(r)).ToList();
+            List<Room> regularRooms = allRooms.Where(r => r.RoomId != 0 && r.Type != RoomType.Boss && !AllDirectionsFilled(r)).ToList();
 
             if (regularRooms.Count > 0)
             {
