@@ -233,6 +233,14 @@ public class GameJobTests
     }
 
     [Fact]
+    public void TheDarkLordUsesHisSpecialAbilityNowAndThen()
+    {
+        using var game = GameBot.Play(s => s.Contains("The Dark Lord UseSpecialAbility Shadow Blast!")).Game;
+        int defense = Number(game.Log, @"--- Hero ---\nHealth: \d+/\d+\nAttack: \d+  Defense: (\d+)");
+        Assert.Matches($@"The Dark Lord UseSpecialAbility Shadow Blast!\n+You took {Math.Max(0, 20 - defense)} damage!", game.Screen);
+    }
+
+    [Fact]
     public void DyingEndsWithGameOver()
     {
         using var game = GameBot.Play(s => s.Contains("GAME OVER"), reckless: true).Game;

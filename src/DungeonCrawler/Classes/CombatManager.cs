@@ -113,6 +113,13 @@ namespace ObvoTra
 
         private void EnemyAttack()
         {
+            // The boss uses his special ability on about one attack in four
+            if (currentEnemy is Boss boss && Utility.GetRandomInt(0, 100) < 25)
+            {
+                player.TakeDamage(boss.UseSpecialAbility());
+                return;
+            }
+
             int damage = CalculateDamage(currentEnemy.AttackPower, player.GetTotalDefense());
             Console.WriteLine($"\n{currentEnemy.Name} attacks for {damage} damage!");
             player.TakeDamage(damage);
