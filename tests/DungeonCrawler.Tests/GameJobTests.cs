@@ -34,7 +34,7 @@ public class GameJobTests
         Assert.EndsWith("Enter your character name: ", game.Screen);
         Assert.Contains("Invalid input.  Please enter something.", game.Line("   "));
         string generated = game.Line("Hero");
-        Assert.Matches(@"Dungeon generated with \d+ rooms!", generated);
+        Assert.Equal(Number(generated, @"Target: (\d+) rooms"), Number(generated, @"Dungeon generated with (\d+) rooms!"));
         string entrance = game.Key();
         Assert.Contains("Room #0 - Empty", entrance);
         Assert.Matches(@"--- Available Exits ---\n(  \[[NSEW]\] \w+( \(Locked\))?\n)+", entrance);

@@ -15,6 +15,7 @@ public class RuleTests
         Room entrance = generator.GenerateDungeon(30, 50);
         List<Room> rooms = AllRooms(generator);
 
+        Assert.InRange(rooms.Count, 30, 50);
         Assert.Equal(0, entrance.RoomId);
         Assert.Same(entrance, rooms[0]);
 
@@ -28,6 +29,14 @@ public class RuleTests
         int lockedRooms = rooms.Count(r => r.IsLocked && !r.RequiresBossKey);
         Assert.True(lockedRooms > 0);
         Assert.True(rooms.Sum(r => r.Pickups.Count(p => p.ItemType == PickupType.Key)) >= lockedRooms);
+    }
+
+    [Fact]
+    public void GeneratedDungeonHasTheTargetRoomCount()
+    {
+        var generator = new DungeonGenerator(new SpawnManager());
+        generator.GenerateDungeon(30, 30);
+        Assert.Equal(30, generator.GetTotalRooms());
     }
 
     [Fact]

@@ -38,7 +38,7 @@ namespace ObvoTra
             allRooms.Add(entrance);
 
             // Generate dungeon using random growth
-            GenerateBranchingDungeon(entrance, targetRoomCount - 2); // -2 for entrance and boss
+            GenerateBranchingDungeon(entrance, targetRoomCount - 1); // -1 for boss, the entrance is already counted
 
             // Create boss room
             Room bossRoom = CreateRoom(RoomType.Boss, GetRoomDescription(RoomType.Boss));
