@@ -80,20 +80,17 @@ public class GameJobTests
             BackToRoom(game);
             Assert.Contains($"Regular Keys: {left}\n", game.Line("M"));
         }
-        // the boss door stays shut to a player who holds regular keys but not the boss key
-        for (int i = 0; ; i++)
+        // the boss door stays shut, also to a player who holds regular keys
+        string stats = "";
+        for (int i = 0; i < 20 && !Regex.IsMatch(stats, @"Regular Keys: [1-9]"); i++)
         {
             using var game = GameBot.Play(s => s.Contains("This door is locked! You need the Boss Key to enter.")).Game;
             int room = RoomNumber(game.Log);
             Assert.Equal(room, RoomNumber(game.Key()));
-            string stats = game.Line("M");
+            stats = game.Line("M");
             Assert.Contains("Boss Key: No", stats);
-            if (!stats.Contains("Regular Keys: 0") || i == 20)
-            {
-                Assert.DoesNotContain("Regular Keys: 0", stats);
-                break;
-            }
         }
+        Assert.Matches(@"Regular Keys: [1-9]", stats);
     }
 
     [Fact]
@@ -206,7 +203,7 @@ public class GameJobTests
             Assert.Matches("You have no items!|--- Your Items ---", game.Line("2"));
             if (game.Screen.Contains("Cancel"))
                 game.Line(Number(game.Screen, @"(\d+)\. Cancel").ToString());
-            Assert.Contains(" attacks for ", game.Screen);
+            Assert.Matches(@"You took \d+ damage!", game.Screen);
             game.Key();
             while (game.Line("3").Contains("You couldn't escape!") && game.Screen.Contains("Press any key to continue"))
                 game.Key();
