@@ -215,7 +215,6 @@ public sealed class GameBot
             return;
         Room(move.Room).Links[move.Direction] = id;
         Room(id).Links["SNWE"[Directions.IndexOf(move.Direction)]] = move.Room;
-        Room(id).Exits.Add("SNWE"[Directions.IndexOf(move.Direction)]);
     }
 
     RoomInfo Room(int id) => rooms.TryGetValue(id, out var room) ? room : rooms[id] = new RoomInfo();
