@@ -223,6 +223,10 @@ public class SpawnManager
             equipment.HasSpawned = false;
         }
 
+        // the boss is reused, so bring him back to full health
+        boss.Health = boss.MaxHealth;
+        boss.IsAlive = true;
+
         bossSpawned = false;
         equipmentSpawned = false;
     }

@@ -71,8 +71,16 @@ public class RuleTests
         Assert.Equal(4, names.Count);
         Assert.Null(spawner.SpawnEquipment());
 
-        Assert.Equal("The Dark Lord", spawner.GetBoss().Name);
+        Boss boss = spawner.GetBoss();
+        Assert.Equal("The Dark Lord", boss.Name);
         Assert.Null(spawner.GetBoss());
+
+        // a new game after the boss fight meets the boss at full health again
+        boss.TakeDamage(500);
+        spawner.Reset();
+        Assert.NotNull(spawner.SpawnEquipment());
+        Boss again = spawner.GetBoss();
+        Assert.Equal((again.MaxHealth, true), (again.Health, again.IsAlive));
     }
 
     [Fact]
