@@ -23,9 +23,11 @@ namespace ObvoTra
             switch (ItemType)
             {
                 case PickupType.Health:
+                    player.Heal(Value);
                     Console.WriteLine($"You consume {Name} and restore {Value} health!");
                     break;
                 case PickupType.Weapon:
+                    player.BaseAttack += Value;
                     Console.WriteLine($"You found {Name}! Increases Attack by {Value}!");
                     break;
                 case PickupType.Trap:
